@@ -1,0 +1,7 @@
+public class Tags
+{
+	public Tags ()
+	{
+	}
+	public static string MainCamera = "MainCamera";
+}
