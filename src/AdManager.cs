@@ -74,7 +74,7 @@ public class AdManager : MonoBehaviour
 
         
 
-        ShowBanner();
+        if (!IsAdRemoved()) ShowBanner();
     }
 
    
