@@ -168,7 +168,7 @@ namespace UnityEngine
         // In the object's own axes.
         public void Translate(Vector3 translation) { position += rotation * translation; }
 
-        public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
+        public IEnumerator GetEnumerator() { return children.GetEnumerator(); }
     }
 
     public struct Vector3
