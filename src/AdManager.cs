@@ -202,6 +202,7 @@ public class AdManager : MonoBehaviour
             return true;
         }
 
+        if (AdMob_InterstitialView == null) AdMobPreloadInterstitial();
         return false;
     }
 }

@@ -1,5 +1,6 @@
 // A plain stand-in of the Google Mobile Ads service (not rebuilt): it serves no real ads. A load succeeds
-// unless the ad unit id is empty and answers on a later frame; Show and Hide print what the player sees.
+// unless the ad unit id is empty (or, for an interstitial, the network is off) and answers on a later
+// frame; Show and Hide print what the player sees.
 using System;
 using UnityEngine;
 
@@ -62,6 +63,9 @@ namespace GoogleMobileAds.Api
         public event EventHandler<EventArgs> AdLoaded, AdClosed;
         public event EventHandler<AdFailedToLoadEventArgs> AdFailedToLoad;
 
+        // The phone has no network while this is set; only a test's own call sets it.
+        public static bool Offline;
+
         public InterstitialAd(string adUnitId) { this.adUnitId = adUnitId; }
 
         public void LoadAd(AdRequest request)
@@ -69,10 +73,11 @@ namespace GoogleMobileAds.Api
             Engine.NextFrame(() =>
             {
                 if (destroyed) return;
-                if (string.IsNullOrEmpty(adUnitId))
+                if (string.IsNullOrEmpty(adUnitId) || Offline)
                 {
-                    Console.WriteLine("[ad] interstitial failed to load: no ad unit id");
-                    AdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = "no ad unit id" });
+                    string message = Offline ? "no network" : "no ad unit id";
+                    Console.WriteLine("[ad] interstitial failed to load: " + message);
+                    AdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = message });
                     return;
                 }
                 loaded = true;

@@ -128,7 +128,7 @@ public class GameTests
     }
 
     [Fact]
-    public void AdsReadTheirIdsAndDropAnInterstitialThatFailsToLoad()
+    public void AdsReadTheirIdsAndLoadAnotherInterstitialAfterOneFailsToLoad()
     {
         string data = Path.Combine(AppContext.BaseDirectory, "Resources", "Game-era.data.json");
         string settings = File.ReadAllText(data);
@@ -144,6 +144,11 @@ public class GameTests
         {
             File.WriteAllText(data, settings);
         }
+
+        GoogleMobileAds.Api.InterstitialAd.Offline = true;
+        Assert.Contains("[ad] interstitial failed to load: no network", Launch());
+        GoogleMobileAds.Api.InterstitialAd.Offline = false;
+        Assert.Contains("[ad] interstitial shown full screen", Play(FiveLosses.Concat(FiveLosses).ToArray()));
     }
 
     [Fact]
