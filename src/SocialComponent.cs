@@ -72,7 +72,7 @@ public class SocialComponent : MonoBehaviour {
 			Social.localUser.Authenticate((bool result) => {
 				if(result)
 				{
-					int Best = PlayerPrefs.GetInt("BestScore",0);
+					int Best = PlayerPrefs.GetInt("LastScore",0);
 					if(Best > 0)
 					{
 						Social.ReportScore(Best,LeaderboardId,null);

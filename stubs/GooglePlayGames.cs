@@ -1,5 +1,6 @@
 // A plain stand-in of Google Play Games (the sign-in and leaderboard service, not rebuilt): the local
-// player signs in, the service keeps the best score of each leaderboard, and its screens are printed.
+// player signs in unless the network is off, the service keeps the best score of each leaderboard, and
+// its screens are printed.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -23,11 +24,14 @@ namespace GooglePlayGames
             return platform;
         }
 
+        // The phone has no network while this is set; only a test's own call sets it.
+        public static bool Offline;
+
         public void Authenticate(Action<bool> callback)
         {
-            authenticated = true;
-            Console.WriteLine("[Play Games] signed in");
-            callback?.Invoke(true);
+            authenticated = !Offline;
+            Console.WriteLine(authenticated ? "[Play Games] signed in" : "[Play Games] sign-in failed: no network");
+            callback?.Invoke(authenticated);
         }
 
         public void ReportScore(long score, string board, Action<bool> callback)

@@ -178,6 +178,12 @@ public class GameTests
         string shown = Play(Win.Concat(new[] { "leaderboard", "achievements" }).ToArray());
         Assert.Contains("[Play Games] leaderboards: leaderboard_levels best 1", shown);
         Assert.Contains("[Play Games] achievements: none unlocked", shown);
+
+        GooglePlayGames.PlayGamesPlatform.Offline = true;
+        Assert.Contains("[Play Games] sign-in failed", Launch());
+        Assert.DoesNotContain("reported", Play(Win));
+        GooglePlayGames.PlayGamesPlatform.Offline = false;
+        Assert.Contains("[Play Games] score 1 reported to leaderboard_levels", Play("leaderboard"));
     }
 
     [Fact]
