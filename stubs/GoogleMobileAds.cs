@@ -63,9 +63,6 @@ namespace GoogleMobileAds.Api
         public event EventHandler<EventArgs> AdLoaded, AdClosed;
         public event EventHandler<AdFailedToLoadEventArgs> AdFailedToLoad;
 
-        // The phone has no network while this is set; only a test's own call sets it.
-        public static bool Offline;
-
         public InterstitialAd(string adUnitId) { this.adUnitId = adUnitId; }
 
         public void LoadAd(AdRequest request)
@@ -73,9 +70,9 @@ namespace GoogleMobileAds.Api
             Engine.NextFrame(() =>
             {
                 if (destroyed) return;
-                if (string.IsNullOrEmpty(adUnitId) || Offline)
+                if (string.IsNullOrEmpty(adUnitId) || Engine.Offline)
                 {
-                    string message = Offline ? "no network" : "no ad unit id";
+                    string message = Engine.Offline ? "no network" : "no ad unit id";
                     Console.WriteLine("[ad] interstitial failed to load: " + message);
                     AdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = message });
                     return;

@@ -24,12 +24,9 @@ namespace GooglePlayGames
             return platform;
         }
 
-        // The phone has no network while this is set; only a test's own call sets it.
-        public static bool Offline;
-
         public void Authenticate(Action<bool> callback)
         {
-            authenticated = !Offline;
+            authenticated = !Engine.Offline;
             Console.WriteLine(authenticated ? "[Play Games] signed in" : "[Play Games] sign-in failed: no network");
             callback?.Invoke(authenticated);
         }

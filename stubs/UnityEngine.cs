@@ -392,6 +392,9 @@ namespace UnityEngine
         static List<Action> nextFrame = new List<Action>();
         static int frames;
 
+        // The phone has no network while this is set; only a test's own call sets it.
+        public static bool Offline;
+
         public static void Frame()
         {
             Time.time = ++frames * Time.deltaTime;

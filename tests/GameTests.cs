@@ -145,9 +145,9 @@ public class GameTests
             File.WriteAllText(data, settings);
         }
 
-        GoogleMobileAds.Api.InterstitialAd.Offline = true;
+        Engine.Offline = true;
         Assert.Contains("[ad] interstitial failed to load: no network", Launch());
-        GoogleMobileAds.Api.InterstitialAd.Offline = false;
+        Engine.Offline = false;
         Assert.Contains("[ad] interstitial shown full screen", Play(FiveLosses.Concat(FiveLosses).ToArray()));
     }
 
@@ -179,10 +179,10 @@ public class GameTests
         Assert.Contains("[Play Games] leaderboards: leaderboard_levels best 1", shown);
         Assert.Contains("[Play Games] achievements: none unlocked", shown);
 
-        GooglePlayGames.PlayGamesPlatform.Offline = true;
+        Engine.Offline = true;
         Assert.Contains("[Play Games] sign-in failed", Launch());
         Assert.DoesNotContain("reported", Play(Win));
-        GooglePlayGames.PlayGamesPlatform.Offline = false;
+        Engine.Offline = false;
         Assert.Contains("[Play Games] score 1 reported to leaderboard_levels", Play("leaderboard"));
     }
 
