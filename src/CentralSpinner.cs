@@ -29,7 +29,7 @@ public class CentralSpinner : MonoBehaviour
 
         for (int i = 0; i < NumOfSatellites; i++)
         {
-            GameObject linked = Instantiate(Resources.Load<GameObject>("Satellite")) as GameObject;
+            GameObject linked = Instantiate(Resources.Load<GameObject>("Satellite"));
 
             float angle = i / (float)NumOfSatellites * Mathf.PI * 2;
             linked.transform.SetParent(transform);
