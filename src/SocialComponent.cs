@@ -46,8 +46,8 @@ public class SocialComponent : MonoBehaviour {
 				Social.ReportScore(Last,LeaderboardId,null);
 			}
 		} else {
-			int isAuth = PlayerPrefs.GetInt("IsAskedForAuth",0);
-			if(isAuth == 0 && Last > 6)
+			int isAskedForAuth = PlayerPrefs.GetInt("IsAskedForAuth",0);
+			if(isAskedForAuth == 0 && Last > 6)
 			{
 				Social.localUser.Authenticate((bool result) => {
 					PlayerPrefs.SetInt("IsAskedForAuth",1);
@@ -72,10 +72,10 @@ public class SocialComponent : MonoBehaviour {
 			Social.localUser.Authenticate((bool result) => {
 				if(result)
 				{
-					int Best = PlayerPrefs.GetInt("LastScore",0);
-					if(Best > 0)
+					int Last = PlayerPrefs.GetInt("LastScore",0);
+					if(Last > 0)
 					{
-						Social.ReportScore(Best,LeaderboardId,null);
+						Social.ReportScore(Last,LeaderboardId,null);
 					}
 					Social.ShowLeaderboardUI();
 				}
