@@ -99,7 +99,7 @@ public class AdManager : MonoBehaviour
         }
     }
 
-    void OnAdMobInsterstitialFinished(object sender, EventArgs args)
+    void OnAdMobInterstitialFinished(object sender, EventArgs args)
     {
         AdMobPreloadInterstitial();
     }
@@ -117,7 +117,7 @@ public class AdManager : MonoBehaviour
 
             AdMob_InterstitialView.AdFailedToLoad += OnAdMobInterstitialFailed;
             AdMob_InterstitialView.AdLoaded += OnAdMobInterstitialLoaded;
-            AdMob_InterstitialView.AdClosed += OnAdMobInsterstitialFinished;
+            AdMob_InterstitialView.AdClosed += OnAdMobInterstitialFinished;
 
             GoogleMobileAds.Api.AdRequest request = new GoogleMobileAds.Api.AdRequest.Builder().Build();
             AdMob_InterstitialView.LoadAd(request);

@@ -7,7 +7,7 @@ public class CentralSpinner : MonoBehaviour
     public int NumOfSatellites;
 
     public SphereCollider MainCollider;
-    List<GameObject> LinkedSattelites = new List<GameObject>();
+    List<GameObject> LinkedSatellites = new List<GameObject>();
 
     private float Angle;
 
@@ -20,12 +20,12 @@ public class CentralSpinner : MonoBehaviour
 
 	public void Reset()
     {
-        foreach(GameObject linked in LinkedSattelites)
+        foreach(GameObject linked in LinkedSatellites)
         {
             Destroy(linked);
         }
 
-        LinkedSattelites.Clear();
+        LinkedSatellites.Clear();
 
         for (int i = 0; i < NumOfSatellites; i++)
         {
@@ -35,7 +35,7 @@ public class CentralSpinner : MonoBehaviour
             linked.transform.SetParent(transform);
             linked.transform.localPosition = new Vector3(Mathf.Cos(angle)* MainCollider.radius, Mathf.Sin(angle)* MainCollider.radius, 0);
 
-            LinkedSattelites.Add(linked);
+            LinkedSatellites.Add(linked);
         }
 
 
@@ -55,7 +55,7 @@ public class CentralSpinner : MonoBehaviour
     {
         Speed = 0;
 
-        foreach (GameObject linked in LinkedSattelites)
+        foreach (GameObject linked in LinkedSatellites)
         {
             linked.GetComponent<Satellite>().OnVictory();
             iTween.MoveBy(linked, iTween.Hash("amount", linked.transform.localPosition * 10, "time", 3));
@@ -84,12 +84,12 @@ public class CentralSpinner : MonoBehaviour
 
         // Update LineRenderers
         
-        foreach (GameObject sattelite in LinkedSattelites)
+        foreach (GameObject satellite in LinkedSatellites)
         {
-            LineRenderer line = sattelite.GetComponent<LineRenderer>();
+            LineRenderer line = satellite.GetComponent<LineRenderer>();
             if (line != null)
             {
-                line.SetPosition(0, sattelite.transform.position);
+                line.SetPosition(0, satellite.transform.position);
                 line.SetPosition(1, transform.position);
             }
         }
@@ -97,10 +97,10 @@ public class CentralSpinner : MonoBehaviour
 
     public void FoldDown()
     {
-        foreach (GameObject sattelite in LinkedSattelites)
+        foreach (GameObject satellite in LinkedSatellites)
         {
-            sattelite.GetComponent<Satellite>().OnGameOver();
-            iTween.MoveTo(sattelite, iTween.Hash("position", transform.position + new Vector3(0, -15, 0), "time", 1));
+            satellite.GetComponent<Satellite>().OnGameOver();
+            iTween.MoveTo(satellite, iTween.Hash("position", transform.position + new Vector3(0, -15, 0), "time", 1));
         }
     }
 
@@ -114,10 +114,10 @@ public class CentralSpinner : MonoBehaviour
 
         Satellite satellite = collider.gameObject.GetComponent<Satellite>();
 
-        if (!LinkedSattelites.Contains(collider.gameObject)
+        if (!LinkedSatellites.Contains(collider.gameObject)
             &&satellite != null)
         {
-            LinkedSattelites.Add(collider.gameObject);
+            LinkedSatellites.Add(collider.gameObject);
             collider.gameObject.transform.SetParent(transform);
             
             satellite.OnAttached();

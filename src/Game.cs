@@ -171,11 +171,11 @@ public class Game : MonoBehaviour {
         MenuNavigation.Instance().OnGameOver();
         yield return new WaitForSeconds(t);
 
-        foreach (GameObject sattelite in AllSpawnedSatellites)
+        foreach (GameObject satellite in AllSpawnedSatellites)
         {
-            if (sattelite.transform.parent == transform)
+            if (satellite.transform.parent == transform)
             {
-                iTween.MoveBy(sattelite, iTween.Hash("amount", new Vector3(0, -10, 0), "time", 2));
+                iTween.MoveBy(satellite, iTween.Hash("amount", new Vector3(0, -10, 0), "time", 2));
             }
         }
 
@@ -235,8 +235,8 @@ public class Game : MonoBehaviour {
     {
         int current_level = PlayerPrefs.GetInt("LEVEL_KEY", 0);
         float speed = 90;
-        int sattelites_count = 0;
-        int player_sattelites_count = 4;
+        int satellites_count = 0;
+        int player_satellites_count = 4;
 
         int[] speedsToSwitch = null;
         float[] timesToSwitch = null;
@@ -244,8 +244,8 @@ public class Game : MonoBehaviour {
         if (current_level < 5)
         {
             speed = 90 + (current_level % 2) * 10;
-            sattelites_count = current_level;
-            player_sattelites_count = 4 + (current_level / 3);
+            satellites_count = current_level;
+            player_satellites_count = 4 + (current_level / 3);
             if (current_level % 3 == 0)
             {
                 speed *= -1;
@@ -254,8 +254,8 @@ public class Game : MonoBehaviour {
         else
         {
             speed = 90 + (current_level % 5) * 3;
-            sattelites_count = Mathf.FloorToInt(current_level *7f/9f);
-            player_sattelites_count = 4 + (current_level / 3);
+            satellites_count = Mathf.FloorToInt(current_level *7f/9f);
+            player_satellites_count = 4 + (current_level / 3);
 
             if (current_level % 2 == 0)
             {
@@ -272,8 +272,8 @@ public class Game : MonoBehaviour {
             }
 
             // перемешивание сложности
-            sattelites_count = current_level % 3 + 4 + current_level / 5;
-            player_sattelites_count += current_level / 2;
+            satellites_count = current_level % 3 + 4 + current_level / 5;
+            player_satellites_count += current_level / 2;
         }
 
         if (current_level == 0)
@@ -292,14 +292,14 @@ public class Game : MonoBehaviour {
         TutorialText_Mesh.text = TutorialText;
 
         CentralSpinner spinner = ACentralSpinner.GetComponent<CentralSpinner>();
-        spinner.NumOfSatellites = sattelites_count;
+        spinner.NumOfSatellites = satellites_count;
         spinner.Speed = speed;
         spinner.TimeIntervals = timesToSwitch;
         spinner.Speeds = speedsToSwitch;
         spinner.Reset();
 
 
-        PlayerSatellitesCount = player_sattelites_count;
+        PlayerSatellitesCount = player_satellites_count;
 
     }
 
