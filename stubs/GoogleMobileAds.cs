@@ -1,6 +1,6 @@
 // A plain stand-in of the Google Mobile Ads service (not rebuilt): it serves no real ads. A load succeeds
-// unless the ad unit id is empty (or, for an interstitial, the network is off) and answers on a later
-// frame; Show and Hide print what the player sees.
+// unless the ad unit id is empty or the network is off, and answers on a later frame; Show and Hide
+// print what the player sees.
 using System;
 using UnityEngine;
 
@@ -36,7 +36,7 @@ namespace GoogleMobileAds.Api
         {
             Engine.NextFrame(() =>
             {
-                if (string.IsNullOrEmpty(adUnitId)) return;
+                if (string.IsNullOrEmpty(adUnitId) || Engine.Offline) return;
                 loaded = true;
                 Display(shown);
                 AdLoaded?.Invoke(this, EventArgs.Empty);
